@@ -226,7 +226,7 @@ namespace UnityEngine
         {
             if (methods.TryGetValue((type, name), out MethodInfo found)) { return found; }
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (Type t = type; t != null && found == null; t = t.BaseType)
+            for (Type t = type; t.Assembly != typeof(Engine).Assembly && found == null; t = t.BaseType)
             {
                 found = t.GetMethods(flags).FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= 1);
             }
@@ -390,7 +390,7 @@ namespace UnityEngine.SceneManagement
         public GameObject[] GetRootGameObjects()
         {
             Engine.SceneData scene = data;
-            return Engine.objects.Where(g => g.scene == scene && g.transform.parentT is null).ToArray();
+            return Engine.objects.Where(g => scene != null && g.scene == scene && g.transform.parentT is null).ToArray();
         }
     }
 
