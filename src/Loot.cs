@@ -104,6 +104,9 @@ public class Loot : SpriteControl
         // Effects apply only after the flight ends, so destroying the loot mid-flight gives
         // nothing.
         GameControl.Instance.AddCash(Value);
+        LootDescPopup spawnDesc = Instantiate(CashUI.Instance.LootDesc, CashUI.Instance.transform);
+        spawnDesc.transform.parent = GameControl.Instance.LootDescPool;
+        spawnDesc.SetText(Description);
         if (AddTime > 0)
         {
             GameControl.Instance.AddTime(AddTime);

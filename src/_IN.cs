@@ -197,24 +197,23 @@ public class _IN : MonoBehaviour
                     AimDirection=Vector2.zero;
                 }
 
-                // Linux maps button 5 to RESET and button 7 to CANCEL, not THROW and PAUSE as on
-                // Windows.
+                // Linux maps button 5 to THROW and button 7 to PAUSE, as on Windows.
                 if(Input.GetKey("joystick 1 button 5"))
                 {
-                    setInput("RESET", true);
+                    setInput("THROW", true);
                 }
                 else
                 {
-                    setInput("RESET", false);
+                    setInput("THROW", false);
                 }
 
                 if(Input.GetKey("joystick 1 button 7"))
                 {
-                    setInput("CANCEL", true);
+                    setInput("PAUSE", true);
                 }
                 else
                 {
-                    setInput("CANCEL", false);
+                    setInput("PAUSE", false);
                 }
 
                 if(Input.GetKey("joystick 1 button 0") || Input.GetKey("joystick 1 button 1") ||
@@ -278,20 +277,20 @@ public class _IN : MonoBehaviour
 
                 if(Input.GetKey("joystick 1 button 14"))
                 {
-                    setInput("RESET", true);
+                    setInput("THROW", true);
                 }
                 else
                 {
-                    setInput("RESET", false);
+                    setInput("THROW", false);
                 }
 
                 if(Input.GetKey("joystick 1 button 9"))
                 {
-                    setInput("CANCEL", true);
+                    setInput("PAUSE", true);
                 }
                 else
                 {
-                    setInput("CANCEL", false);
+                    setInput("PAUSE", false);
                 }
 
                 if(Input.GetKey("joystick 1 button 0") || Input.GetKey("joystick 1 button 1") ||
