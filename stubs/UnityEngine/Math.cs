@@ -168,9 +168,9 @@ namespace UnityEngine
         public Vector3 max => center + extents;
 
         /// <summary>
-        /// Moves every side out by amount (in by a negative amount).
+        /// Grows the size by amount on each axis, so every side moves out by half of it.
         /// </summary>
-        public void Expand(float amount) => extents += new Vector3(amount, amount, amount);
+        public void Expand(float amount) => extents += new Vector3(amount, amount, amount) / 2;
 
         public static bool operator ==(Bounds p, Bounds q) => p.center == q.center && p.extents == q.extents;
         public static bool operator !=(Bounds p, Bounds q) => !(p == q);
