@@ -44,6 +44,9 @@ public static class Program
                     Input.mousePosition = new Vector3(
                         (float.Parse(words[1]) - camera.x) * 100 + 800, (float.Parse(words[2]) - camera.y) * 100 + 450, 0);
                     break;
+                case "platform":
+                    Application.platform = Enum.Parse<RuntimePlatform>(words[1]);
+                    break;
                 case "seed":
                     UnityEngine.Random.InitState(int.Parse(words[1]));
                     break;

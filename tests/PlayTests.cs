@@ -7,6 +7,9 @@ using Xunit;
 /// </summary>
 public class PlayTests : GameTest
 {
+    static int ShopSmoke => Enumerable.Range(0, Pool("DecalPool").childCount).Select(i => Pool("DecalPool").GetChild(i))
+        .Count(d => d.name == "SmokePoofDecal(Clone)" && d.position.y > 3.15f);
+
     [Fact]
     public void TimerCountsUnpausedSecondsWarnsFlashesAndEndsTheGame()
     {
@@ -54,6 +57,21 @@ public class PlayTests : GameTest
         Assert.Equal(4, GameControl.Instance.ActiveRock.Count);
         Frames(250);
         Assert.InRange(GameControl.Instance.ActiveRock.Count, 8, 9);
+    }
+
+    [Fact]
+    public void HigherLevelsBringOtherKindsAndAFullFieldHoldsTheNextWaveBack()
+    {
+        Boot();
+        GameControl.Level = 5;
+        Set(Player, "Invulnerable", true);
+        Frames(150);
+        Assert.Contains(GameControl.Instance.ActiveRock, r => r.name != "Rock(Clone)");
+        for (int i = 0; i < 20; i++) { Spawn(GameControl.Instance.Spire, -7 + i * 0.7f, -3); }
+        Frames(2);
+        Assert.Null(Pool("SafeZone(Clone)"));
+        Frames(300);
+        Assert.Null(Pool("SafeZone(Clone)"));
     }
 
     [Fact]
@@ -108,6 +126,9 @@ public class PlayTests : GameTest
         Frames(20);
         Assert.Contains("DamageNumber(Clone): 2", Log);
         Assert.DoesNotContain("Bullet(Clone)", Names("ShotPool"));
+        Player.PrimaryGun.MultiShot = 3;
+        Frames(1, "Mouse0");
+        Assert.Equal(3, Names("ShotPool").Count(n => n == "Bullet(Clone)"));
     }
 
     [Fact]
@@ -286,7 +307,10 @@ public class PlayTests : GameTest
         Player.transform.position = new Vector3(0, 2.5f, 0);
         Frames(2);
         Assert.True(Find("CancelIcon").GetComponent<SpriteRenderer>().enabled);
+        int smoke = ShopSmoke;
         boss.TakeDamage(999, Vector3.zero);
+        Frames(1);
+        Assert.Equal(smoke + 4, ShopSmoke);
         Assert.Equal(2, GameControl.Level);
         Assert.False(GameControl.Instance.BossActive);
     }

@@ -33,6 +33,7 @@ public class ShopTests : GameTest
     {
         Boot();
         Calm();
+        Assert.False(Find("PressE").GetComponent<SpriteRenderer>().enabled);
         OpenShop();
         Assert.NotNull(Find("ShopUI"));
         Assert.True(GameControl.Instance.GameplayPause);
@@ -64,6 +65,11 @@ public class ShopTests : GameTest
         Assert.Null(Find("ShopUI"));
         Assert.False(GameControl.Instance.GameplayPause);
         Assert.True(Get<bool>(Player, "Invulnerable"));
+        Player.transform.position = new Vector3(0, -1, 0);
+        Frames(2);
+        Player.transform.position = new Vector3(0, 2.5f, 0);
+        Frames(2);
+        Assert.True(Find("PressE").GetComponent<SpriteRenderer>().enabled);
     }
 
     [Fact]
