@@ -68,6 +68,12 @@ public abstract class GameTest : IDisposable
     protected static GameObject Find(string name) => GameObject.Find(name);
     protected static string Text(string name) => Find(name).GetComponent<TextMesh>().text;
     protected static bool Loaded(string scene) => SceneManager.GetSceneByName(scene).isLoaded;
+
+    protected static void AssertBackInTheMenu()
+    {
+        Assert.True(Loaded("MainMenu"));
+        Assert.False(Loaded("Gameplay"));
+    }
     protected static Player Player => GameControl.Player;
     protected static Transform Pool(string name) => GameControl.Instance.transform.Find(name);
     protected static string[] Names(string pool) =>

@@ -143,8 +143,7 @@ public class ShopTests : GameTest
         Frames(1, "Escape");
         Click(0, -1);
         Frames(1);
-        Assert.True(Loaded("MainMenu"));
-        Assert.False(Loaded("Gameplay"));
+        AssertBackInTheMenu();
     }
 
     [Fact]
@@ -155,8 +154,7 @@ public class ShopTests : GameTest
         Frames(1, "Escape");
         Frames(1, "E");
         Frames(1);
-        Assert.True(Loaded("MainMenu"));
-        Assert.False(Loaded("Gameplay"));
+        AssertBackInTheMenu();
     }
 
     [Fact]
@@ -172,8 +170,7 @@ public class ShopTests : GameTest
         Frames(20);
         Frames(1, "D");
         Frames(1);
-        Assert.True(Loaded("MainMenu"));
-        Assert.False(Loaded("Gameplay"));
+        AssertBackInTheMenu();
     }
 
     [Fact]

@@ -179,7 +179,7 @@ namespace UnityEngine
             return new Vector3(c.x + (p.x - 800) / 100f, c.y + (p.y - 450) / 100f, c.z + p.z);
         }
 
-        public Ray ScreenPointToRay(Vector3 p) => new Ray { origin = ScreenToWorldPoint(p), direction = Vector3.forward };
+        public Ray ScreenPointToRay(Vector3 p) => new Ray { origin = ScreenToWorldPoint(p) };
     }
 
     public class Rigidbody2D : Component
