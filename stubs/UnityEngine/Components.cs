@@ -246,7 +246,7 @@ namespace UnityEngine
     {
         internal static readonly HashSet<(Collider2D, Collider2D)> overlaps = new HashSet<(Collider2D, Collider2D)>();
 
-        static IEnumerable<Collider2D> Active => Engine.colliders.Where(c => c.running).ToList();
+        static List<Collider2D> Active => Engine.colliders.Where(c => c.running).ToList();
 
         /// <summary>
         /// The nearest collider on a layer of the mask, triggers included; a ray that starts inside
@@ -292,7 +292,7 @@ namespace UnityEngine
         /// </summary>
         internal static void Triggers()
         {
-            var active = Active.ToList();
+            var active = Active;
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < active.Count; i++)
             {

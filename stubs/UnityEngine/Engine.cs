@@ -168,7 +168,6 @@ namespace UnityEngine
             if (obj is GameObject g)
             {
                 foreach (Transform child in g.transform.children.ToList()) { DestroyNow(child.gameObject); }
-                StopCoroutines(g);
                 g.destroyed = true;
                 foreach (Component c in g.components) { Forget(c); }
                 g.transform.parentT?.children.Remove(g.transform);
@@ -187,7 +186,7 @@ namespace UnityEngine
             c.destroyed = true;
             if (c is Behaviour b) { behaviours.Remove(b); }
             if (c is Collider2D col) { colliders.Remove(col); }
-            routines.RemoveAll(r => r.owner == (object)c);
+            foreach (Coroutine r in routines.Where(r => r.owner == (object)c)) { r.stopped = true; }
         }
 
         internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine, string name)

@@ -45,17 +45,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in Engine.Fields(c.GetType()))
                 {
-                    object value = f.GetValue(c);
-                    if (value is Object o && map.TryGetValue(o, out Object mapped)) { f.SetValue(c, mapped); }
-                    else if (value is Object[] array && array.Any(e => !(e is null) && map.ContainsKey(e)))
-                    {
-                        var copy = (Object[])array.Clone();
-                        for (int i = 0; i < copy.Length; i++)
-                        {
-                            if (!(copy[i] is null) && map.TryGetValue(copy[i], out Object m)) { copy[i] = m; }
-                        }
-                        f.SetValue(c, copy);
-                    }
+                    if (f.GetValue(c) is Object o && map.TryGetValue(o, out Object mapped)) { f.SetValue(c, mapped); }
                 }
             }
             Engine.AwakeTree(clone);
