@@ -189,6 +189,7 @@ public static class Scenes
         }
         anim.events["Attacking"] = attacking;
         anim.events["Death"] = new List<(float, string, object)> { (0.1f, name == "Stalagmite" ? "DestroyRock" : "Destruct", null) };
+        anim.ends.Add("Death");
         return rock;
     }
 
@@ -316,7 +317,6 @@ public static class Scenes
         Text(Make("GameoverScore", gameOver.transform, 0, 0));
 
         var player = Make("Player", null, 0, -1, PlayerLayer);
-        Draw(player, "Player");
         Box(player, 0.5f, 0.8f);
         player.AddComponent<Rigidbody2D>();
         player.AddComponent<Animator>();
@@ -330,6 +330,8 @@ public static class Scenes
         p.SecondaryGun = AxeGun;
         p.DamageAudio = Sound("Ouch");
         p.GameOver = Sound("GameOver");
+        // The drawing is a child, so that facing left flips it and not the gun.
+        p.MainSprite = Draw(Make("PlayerSprite", player.transform), "Player");
         var gun = Make("PlayerGun", player.transform);
         gun.AddComponent<PlayerGun>();
         var gunSprite = Make("GunSprite", gun.transform);

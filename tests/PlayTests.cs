@@ -88,7 +88,7 @@ public class PlayTests : GameTest
         Frames(5);
         Assert.False(Player.GetComponent<Animator>().GetBool("IsMoving"));
         Frames(5, "A");
-        Assert.Equal(-1, Player.transform.localScale.x);
+        Assert.Equal(-1, Find("PlayerSprite").transform.localScale.x);
     }
 
     [Fact]
@@ -105,6 +105,11 @@ public class PlayTests : GameTest
         Mouse(-3, -1);
         Frames(2);
         Assert.Equal(-1, gun.localScale.y);
+        Frames(20, "D");
+        Assert.True(gun.position.x < Player.transform.position.x);
+        Mouse(6, -1);
+        Frames(20, "A");
+        Assert.True(gun.position.x > Player.transform.position.x);
         Application.platform = RuntimePlatform.WindowsPlayer;
         Frames(1, "AimXWin=0", "AimYWin=-1");
         Assert.Equal(new Vector2(0, 1), Player.AimDirection);
@@ -152,6 +157,16 @@ public class PlayTests : GameTest
         Frames(30);
         Assert.False(rock);
         Assert.NotEmpty(Names("LootPool"));
+        // Killed just as its attack comes due: Rock.ChasePlayer sends "Attacking" after the death.
+        Rock late = Spawn(GameControl.Instance.Rock, 3, 2);
+        Frames(30);
+        late.TakeDamage(9, Vector3.zero);
+        Frames(2);
+        late.GetComponent<Animator>().SetTrigger("Attacking");
+        int loot = Names("LootPool").Length;
+        Frames(30);
+        Assert.False(late);
+        Assert.True(Names("LootPool").Length > loot);
     }
 
     [Fact]
@@ -159,6 +174,14 @@ public class PlayTests : GameTest
     {
         Boot();
         Calm();
+        Rock bomb = Spawn(GameControl.Instance.BombRock, 5, 2);
+        for (int i = 0; i < 300 && Pool("ShotPool").childCount == 0; i++) { Frames(1); }
+        Assert.Equal(8, Names("ShotPool").Length);
+        // A spread's first shot heads at the player.
+        Vector2 toPlayer = ((Vector2)(Player.transform.position - bomb.transform.position)).normalized;
+        Vector2 first = Pool("ShotPool").GetChild(0).GetComponent<Shot>().Direction;
+        Assert.InRange(first.x * toPlayer.x + first.y * toPlayer.y, 0.999f, 1.001f);
+        bomb.TakeDamage(99, Vector3.zero);
         Rock tank = Spawn(GameControl.Instance.TankRock, 6, -1);
         Rock spire = Spawn(GameControl.Instance.Spire, -6, 3);
         Frames(100);

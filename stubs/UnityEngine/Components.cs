@@ -71,21 +71,28 @@ namespace UnityEngine
     /// <summary>
     /// Triggers and bools. The host gives the animation events: per trigger (and "" for the entry
     /// state, sent when the object first runs) a list of (seconds after, method, argument), each
-    /// sent with SendMessage when due. A trigger that has events cancels those still pending.
+    /// sent with SendMessage when due. A trigger that has events cancels those still pending,
+    /// unless a state in ends has played.
     /// </summary>
     public class Animator : Behaviour
     {
         Dictionary<string, bool> bools = new Dictionary<string, bool>();
         List<(double due, string method, object value)> pending = new List<(double, string, object)>();
+        bool ended;
 
         public Dictionary<string, List<(float seconds, string method, object value)>> events =
             new Dictionary<string, List<(float, string, object)>>();
+        /// <summary>
+        /// States with no way out: once one plays, later triggers are ignored.
+        /// </summary>
+        public HashSet<string> ends = new HashSet<string>();
 
         internal override void Cloned()
         {
             base.Cloned();
             bools = new Dictionary<string, bool>(bools);
             pending = new List<(double, string, object)>();
+            ended = false;
         }
 
         public void SetTrigger(string name) => Play(name);
@@ -94,7 +101,8 @@ namespace UnityEngine
 
         void Play(string state)
         {
-            if (!events.TryGetValue(state, out var list)) { return; }
+            if (ended || !events.TryGetValue(state, out var list)) { return; }
+            ended = ends.Contains(state);
             pending = list.Select(e => (Engine.now + e.seconds, e.method, e.value)).ToList();
         }
 
