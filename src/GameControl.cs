@@ -126,7 +126,8 @@ public class GameControl : MonoBehaviour
     //Game pause
     void Update()
     {
-        if (_IN.InputPress["PAUSE"])
+        // The game-over screen stays paused.
+        if (_IN.InputPress["PAUSE"] && !LoseScreen)
         {
             // While the shop is open, pause closes the shop instead of toggling the pause menu.
             if (ShopOpen)
@@ -388,6 +389,11 @@ public class GameControl : MonoBehaviour
                     if (ActiveRock.Count > Mathf.Clamp(18 + Wave, 0, 25))
                     {
                         SecondsWave += 5;
+                    }
+                    // A wave still spawning holds the next one back a second at a time.
+                    else if (SpawnTriggered)
+                    {
+                        SecondsWave++;
                     }
                     else
                     {

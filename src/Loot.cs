@@ -66,7 +66,7 @@ public class Loot : SpriteControl
     }
 
     public void Collect(Transform _player)
-    {   StartCoroutine("Attract", _player);    }
+    {   StopCoroutine("LifeSpan"); StartCoroutine("Attract", _player);    }
 
     /// <summary>
     /// Offsets x and y each by up to plus or minus _distance, so the spread is a square, not a
@@ -88,9 +88,9 @@ public class Loot : SpriteControl
         float CollectSpeed = Random.Range(.4f, .6f);
         float CollectTime = 0;
         float Lerp = 0;
-        // The curve bends through a point that mixes the start position, half the target position
-        // and a random offset of up to 2 units.
-        Vector3 ArcPoint = transform.position + (_target.position / 2) + new Vector3(Random.Range(-2f, 2f), Random.Range(-2f, 2f), 0);
+        // The curve bends through the midpoint of the start and target positions plus a random
+        // offset of up to 2 units.
+        Vector3 ArcPoint = (transform.position + _target.position) / 2 + new Vector3(Random.Range(-2f, 2f), Random.Range(-2f, 2f), 0);
         while (CollectTime < CollectSpeed)
         {
             // Travel lasts 0.4 to 0.6 s of fixed steps, and each step pulls the inner lerp toward

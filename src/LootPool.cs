@@ -6,8 +6,8 @@ public class LootPool : ScriptableObject
     public LootPoolItem[] LootPoolItems;
 
     /// <summary>
-    /// Weighted pick. Roll spans 0 to TotalWeight inclusive, and a roll of 0 always picks the first
-    /// item. The pool must not be empty.
+    /// Weighted pick. Roll spans 1 to TotalWeight inclusive, so each item wins by its weight's
+    /// share. The pool must not be empty.
     /// </summary>
     public LootObject ReturnLootItem()
     {
@@ -18,7 +18,7 @@ public class LootPool : ScriptableObject
         foreach(LootPoolItem i in LootPoolItems)
         {   TotalWeight += i.LootWeight;    }
 
-        int Roll = Random.Range(0, TotalWeight + 1);
+        int Roll = Random.Range(1, TotalWeight + 1);
 
         foreach(LootPoolItem i in LootPoolItems)
         {
@@ -40,7 +40,7 @@ public class LootPoolItem
     public int LootWeight;
 
     /// <summary>
-    /// Weight defaults to 0, and an item with weight 0 only wins when the roll is already 0.
+    /// Weight defaults to 0, and an item with weight 0 never wins while another has weight.
     /// </summary>
     public LootPoolItem(LootObject _loot, int _lootWeight = 0)
     {

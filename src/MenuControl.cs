@@ -68,7 +68,7 @@ public class MenuControl : MonoBehaviour
         // leaves the four entries.
         if(_IN.InputPress["DOWN"]) { CursorPosition = UpdateCursorPos(++CursorPosition); }
         if(_IN.InputPress["UP"])   { CursorPosition = UpdateCursorPos(--CursorPosition); }
-        if(_IN.InputPress["CONFIRM"]) { ActivateMenu(CursorPosition); }
+        if(_IN.InputPress["CONFIRM"] && !gameStarted) { ActivateMenu(CursorPosition); }
     }
     #region MenuControl
     /// <summary>
@@ -132,7 +132,7 @@ public class MenuControl : MonoBehaviour
 
     /// <summary>
     /// Gameplay loads additively before MainMenu unloads; gameStarted blocks further mouse clicks
-    /// meanwhile.
+    /// and confirms meanwhile.
     /// </summary>
     private void StartGame()
     {

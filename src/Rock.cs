@@ -158,9 +158,10 @@ public class Rock : SpriteControl
 
     public override void DropLoot()
     {
-        // The bound is redrawn on every pass, and the int overload excludes the maximum.
+        // The bound is drawn once, and the int overload excludes the maximum.
         // LootAmount 1 at level 0 gives Range(0, 1), which is always 0, so nothing drops.
-        for (int i = 0; i < Random.Range(LootAmount / 2, LootAmount + (GameControl.Level / 3)); i++)
+        int amount = Random.Range(LootAmount / 2, LootAmount + (GameControl.Level / 3));
+        for (int i = 0; i < amount; i++)
         {
             Loot spawnLoot = Instantiate(GameControl.Instance.Loot, transform);
             spawnLoot.SetLoot(LootPool.ReturnLootItem());

@@ -101,9 +101,8 @@ public class Shop : SpriteControl
 
     void ChooseTarget()
     {
-        // Needs more than one active rock, so a lone rock is never targeted. The pick is always
-        // index 0.
-        if (GameControl.Instance.ActiveRock.Count > 1)
+        // Needs an active rock. The pick is always index 0.
+        if (GameControl.Instance.ActiveRock.Count > 0)
         {
             TargetRock = GameControl.Instance.ActiveRock[0].transform;
         }

@@ -14,6 +14,7 @@ public class SpriteControl : MonoBehaviour
     private readonly int WallLayer=(1<<11);
     private Vector3 targetPosition;
     private Vector3 currentPosition;
+    private Vector3 shakeOffset;
     private bool isMoving;
     private float MoveSpeed;
     private float trauma;
@@ -125,18 +126,19 @@ public class SpriteControl : MonoBehaviour
             trauma=Mathf.Clamp01(trauma);
             if(trauma>0 && !immobile)
             {
-                currentPosition=transform.position;
+                currentPosition=transform.position-shakeOffset;
                 // Offset scales with trauma squared and tilt with trauma cubed, so light hits
                 // barely shake; at trauma 0.5 the offset is up to 0.075 and the tilt up to 5.6
                 // degrees.
                 float traumaSquare=Mathf.Pow(trauma, 2);
                 float traumaCube=Mathf.Pow(trauma, 3);
                 // Noise mapped from 0..1 to -1..1 and sampled at 30x time gives a fast jitter
-                // around the current position.
+                // around the position without the last tick's offset.
                 float xOffset=0.3f*traumaSquare*(Mathf.PerlinNoise(Time.time*30, 0)*2-1); 
                 float yOffset=0.3f*traumaSquare*(Mathf.PerlinNoise(0, Time.time*30)*2-1);  
                 float zAngle=45*traumaCube*(Mathf.PerlinNoise(Time.time*30, 20)*2-1);  
-                transform.position=currentPosition+new Vector3(xOffset, yOffset, 0);
+                shakeOffset=new Vector3(xOffset, yOffset, 0);
+                transform.position=currentPosition+shakeOffset;
                 transform.rotation=Quaternion.Euler(0, 0, zAngle);
 
                 // Falls by 0.02 per tick, so full trauma decays in 50 physics ticks.

@@ -75,7 +75,6 @@ public class _AC : MonoBehaviour
                 else
                 {
                     musicSources[activeMusicSourceIndex].timeSamples=musicSources[1-activeMusicSourceIndex].timeSamples;
-                    musicSources[activeMusicSourceIndex].Play();
                 }
             }
             else

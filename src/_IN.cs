@@ -149,7 +149,8 @@ public class _IN : MonoBehaviour
                 }
             }
 
-            if(Application.platform==RuntimePlatform.LinuxPlayer)
+            if(Application.platform==RuntimePlatform.LinuxEditor ||
+               Application.platform==RuntimePlatform.LinuxPlayer)
             {
                 if(Input.GetAxis("DPadXLinux")==-1 || Input.GetAxisRaw("AnalogX")<-0.25f)
                 {
@@ -228,7 +229,8 @@ public class _IN : MonoBehaviour
             }
 
             // On macOS, buttons 5 to 8 act as the D-pad in place of axes.
-            if(Application.platform==RuntimePlatform.OSXPlayer)
+            if(Application.platform==RuntimePlatform.OSXEditor ||
+               Application.platform==RuntimePlatform.OSXPlayer)
             {
                 if(Input.GetKey("joystick 1 button 7") || Input.GetAxisRaw("AnalogX")< -0.25f)
                 {

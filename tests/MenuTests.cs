@@ -79,7 +79,13 @@ public class MenuTests : GameTest
         Boot(false);
         Frames(1, "Space");
         Frames(2);
-        Click(-5.5f, -0.35f);
+        int loads = 0;
+        Engine.SceneChanged += (name, loaded) => loads += name == "Gameplay" && loaded ? 1 : 0;
+        // A confirm in the same frame as the click starts no second game.
+        Mouse(-5.5f, -0.35f);
+        Frames(1, "Mouse0", "E");
+        Frames(1);
+        Assert.Equal(1, loads);
         Assert.True(Loaded("Gameplay"));
         Assert.False(Loaded("MainMenu"));
 

@@ -113,7 +113,6 @@ public class ShopTests : GameTest
         Assert.Equal("Shop gun damage $7.00", Text("ShopGunDamageBTN"));
         Frames(1, "Escape");
         Rock first = Spawn(GameControl.Instance.TankRock, 0.5f, -2);
-        Spawn(GameControl.Instance.TankRock, 5, -3);
         first.enemyMove = Rock.MoveType.Stationary;
         Frames(100);
         Assert.Contains("DamageNumber(Clone): 6", Log);
@@ -165,6 +164,7 @@ public class ShopTests : GameTest
         GameControl.Instance.GameOver("Test over");
         Assert.Equal("Test over", Text("GameoverReason"));
         Assert.Equal("Cash collected: $0.00", Text("GameoverScore"));
+        Frames(1, "Escape");
         Frames(40, "D");
         Assert.Equal(0, Player.transform.position.x, 3);
         Frames(20);
@@ -179,6 +179,7 @@ public class ShopTests : GameTest
         Boot();
         Calm();
         Rock rock = Spawn(GameControl.Instance.Rock, 2, -2);
+        rock.enemyMove = Rock.MoveType.Stationary;
         Frames(1);
         Assert.Equal(-0.2f, rock.transform.position.z, 3);
         rock.TakeDamage(1, Vector3.zero);
@@ -193,6 +194,9 @@ public class ShopTests : GameTest
         Assert.True(warning.GetComponent<TextMesh>().color.a < 1);
         Assert.NotEqual(0, rock.transform.rotation.z);
         Frames(50);
+        // The shake jitters around the rock's place and leaves it there.
+        Assert.Equal(2, rock.transform.position.x, 3);
+        Assert.Equal(-2, rock.transform.position.y, 3);
         Assert.False(number);
         Assert.False(warning);
         Transform decal = Pool("DecalPool").GetChild(0);
@@ -243,16 +247,14 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void LootPoolPicksByWeightAndAZeroWeightItemOnlyOnARollOfZero()
+    public void LootPoolPicksByWeightAndNeverAZeroWeightItem()
     {
         LootObject a = new LootObject { name = "A" }, b = new LootObject { name = "B" }, c = new LootObject { name = "C" };
-        var none = new LootPool { LootPoolItems = new[] { new LootPoolItem(a), new LootPoolItem(b) } };
-        Assert.Same(a, none.ReturnLootItem());
-        var pool = new LootPool { LootPoolItems = new[] { new LootPoolItem(a), new LootPoolItem(b, 3), new LootPoolItem(c) } };
+        var pool = new LootPool { LootPoolItems = new[] { new LootPoolItem(a), new LootPoolItem(b, 1), new LootPoolItem(c, 3) } };
         UnityEngine.Random.InitState(3);
         var picks = Enumerable.Range(0, 400).Select(i => pool.ReturnLootItem()).ToList();
-        Assert.InRange(picks.Count(p => p == a), 60, 140);
-        Assert.DoesNotContain(c, picks);
+        Assert.InRange(picks.Count(p => p == b), 60, 140);
+        Assert.DoesNotContain(a, picks);
     }
 
     [Fact]

@@ -130,6 +130,7 @@ namespace UnityEngine
     {
         float offset;
         double startedAt;
+        bool seeked;
 
         public AudioClip clip;
         public bool loop;
@@ -149,14 +150,18 @@ namespace UnityEngine
                 float t = offset + (isPlaying ? (float)(Engine.now - startedAt) : 0);
                 return clip && clip.length > 0 ? t % clip.length : t;
             }
-            set { offset = value; startedAt = Engine.now; }
+            set { offset = value; startedAt = Engine.now; seeked = true; }
         }
 
         public int timeSamples { get => (int)(time * 44100); set => time = value / 44100f; }
 
+        /// <summary>
+        /// Starts from the time set since the last Play, else from the clip's start.
+        /// </summary>
         public void Play()
         {
-            offset = time;
+            offset = seeked ? time : 0;
+            seeked = false;
             startedAt = Engine.now;
             isPlaying = true;
         }

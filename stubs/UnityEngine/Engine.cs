@@ -330,7 +330,7 @@ namespace UnityEngine
         public static string[] GetJoystickNames() => padSeen ? new[] { "Gamepad" } : new string[0];
     }
 
-    public enum RuntimePlatform { WindowsEditor, WindowsPlayer, LinuxPlayer, OSXPlayer }
+    public enum RuntimePlatform { WindowsEditor, WindowsPlayer, LinuxEditor, LinuxPlayer, OSXEditor, OSXPlayer }
 
     public static class Application
     {
