@@ -590,25 +590,24 @@ public class GameControl : MonoBehaviour
 
     ///math stuff
 
-    //Converts a radian into a direction
-    public Vector2 RadiansToVector(float _radians)
+    //Converts an angle in degrees into a direction
+    public Vector2 DegreesToVector(float _degrees)
     {
-        // Despite the name, the angle is used as degrees by Quaternion.Euler.
-        return Quaternion.Euler(0f, 0f, _radians) * Vector2.right;
+        return Quaternion.Euler(0f, 0f, _degrees) * Vector2.right;
     }
 
-    //Converts a labeled direction into a radian
-    public float VectorToRadians(Vector2 _direction)
+    //Converts a labeled direction into an angle in degrees
+    public float VectorToDegrees(Vector2 _direction)
     {
         if(_direction.x < 0)
         {
             // The angle is measured clockwise from +y, in degrees 0 to 360: (0,1) gives 0, (1,0)
             // gives 90, (-1,0) gives 270.
-            return 360 - Mathf.Atan2(_direction.x, _direction.y) * 57.29578f * -1;
+            return 360 - Mathf.Atan2(_direction.x, _direction.y) * Mathf.Rad2Deg * -1;
         }
         else
         {
-            return Mathf.Atan2(_direction.x, _direction.y) * 57.29578f;
+            return Mathf.Atan2(_direction.x, _direction.y) * Mathf.Rad2Deg;
         }
     }
 

@@ -28,9 +28,9 @@ public class PlayerGun : MonoBehaviour
         //depth sorting is set by y value, so using y twice on z-axis makes it work properly
         transform.localPosition = new Vector3(NormDirection.x / 1.5f, NormDirection.y / 2, NormDirection.y * 2);
 
-        //aim gun sprite towards mouse with rotation amount derived from VectorToRadians and NormDirection
-        float GunRotationalDirection = -GameControl.Instance.VectorToRadians(NormDirection) + 90;
-        // Converts the angle from VectorToRadians into a sprite rotation offset by 90.
+        //aim gun sprite towards mouse with rotation amount derived from VectorToDegrees and NormDirection
+        float GunRotationalDirection = -GameControl.Instance.VectorToDegrees(NormDirection) + 90;
+        // Converts the angle from VectorToDegrees into a sprite rotation offset by 90.
         GunSprite.transform.rotation = Quaternion.Euler(0, 0, GunRotationalDirection);
 
         //flip gun sprite if it is aiming backward based on intuition

@@ -121,13 +121,13 @@ public class Rock : SpriteControl
 
     void FireSpread(int _count)
     {
-        float spreadDegrees = -GameControl.Instance.VectorToRadians(GameControl.Player.transform.position - transform.position) + 90;
+        float spreadDegrees = -GameControl.Instance.VectorToDegrees(GameControl.Player.transform.position - transform.position) + 90;
         // Integer division: 7 shots step by 51, not 51.43. A count of 0 throws.
         float divisor = 360 / _count;
         for(int i = 0; i < _count; i++)
         {
             Shot spawnShot = Instantiate(GameControl.Instance.EnemyShot, transform);
-            spawnShot.SetDirection(GameControl.Instance.RadiansToVector(spreadDegrees + (divisor * i)));
+            spawnShot.SetDirection(GameControl.Instance.DegreesToVector(spreadDegrees + (divisor * i)));
             spawnShot.transform.parent = GameControl.Instance.ShotPool;
             spawnShot.SetDamage(1);
         }

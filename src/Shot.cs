@@ -67,7 +67,7 @@ public class Shot : MonoBehaviour
                     _smoke.parent = transform.parent;
                     // Smoke is angled from the hit normal with x mirrored, and removed after a
                     // quarter second.
-                    _smoke.eulerAngles = new Vector3(0, 0, GameControl.Instance.VectorToRadians(new Vector2(-hit.normal.x, hit.normal.y)));
+                    _smoke.eulerAngles = new Vector3(0, 0, GameControl.Instance.VectorToDegrees(new Vector2(-hit.normal.x, hit.normal.y)));
                     Destroy(_smoke.gameObject, 0.25f);
                 }
             }

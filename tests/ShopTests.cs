@@ -234,10 +234,10 @@ public class ShopTests : GameTest
         Boot();
         Calm();
         GameControl gc = GameControl.Instance;
-        Assert.Equal(new Vector2(0, 1), gc.RadiansToVector(90));
-        Assert.Equal(0, gc.VectorToRadians(Vector2.up), 3);
-        Assert.Equal(90, gc.VectorToRadians(Vector2.right), 3);
-        Assert.Equal(270, gc.VectorToRadians(Vector2.left), 3);
+        Assert.Equal(new Vector2(0, 1), gc.DegreesToVector(90));
+        Assert.Equal(0, gc.VectorToDegrees(Vector2.up), 3);
+        Assert.Equal(90, gc.VectorToDegrees(Vector2.right), 3);
+        Assert.Equal(270, gc.VectorToDegrees(Vector2.left), 3);
         Rock rock = Spawn(gc.Rock, 20, -9);
         Assert.Equal(new Vector2(7, -3), (Vector2)rock.transform.position);
         Rock inside = Spawn(gc.Rock, 2, 1);
