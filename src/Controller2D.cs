@@ -59,12 +59,11 @@ public class Controller2D
 	//If there's a hit, shorten the x velocity up to the hit
 	void HorizontalCollisions(ref Vector3 velocity)
 	{ 
-		// This holds the direction sign (+1 or -1), not a length.
-		float rayLen = Mathf.Sign(velocity.x);
+		float rayDirection = Mathf.Sign(velocity.x);
 		float rayLength = Mathf.Abs(velocity.x) + skinWidth;
 		for(int x = 0; x < horizRayCount; ++x)
 		{
-			RaycastHit2D hit = Physics2D.Raycast((rayLen == 1 ? rayCorners.botRight : rayCorners.botLeft) + Vector2.up * (x * horizRaySpacing), Vector2.right * rayLen, rayLength, collisionMask);
+			RaycastHit2D hit = Physics2D.Raycast((rayDirection == 1 ? rayCorners.botRight : rayCorners.botLeft) + Vector2.up * (x * horizRaySpacing), Vector2.right * rayDirection, rayLength, collisionMask);
 			if(hit)
 			{
 				// Each hit shortens the later rays, so the nearest hit across all rays sets the
@@ -78,7 +77,7 @@ public class Controller2D
 				{
 					// The skin width is taken off so the box ends skinWidth short of the surface;
 					// a hit at 0.1 moves it 0.08.
-					velocity.x = (hit.distance - skinWidth) * rayLen;
+					velocity.x = (hit.distance - skinWidth) * rayDirection;
 				}
 			}
 		}
@@ -89,17 +88,17 @@ public class Controller2D
 	//If there's a hit, shorten the y velocity up to the hit
 	void VerticalCollisions(ref Vector3 velocity)
 	{
-		float rayLen = Mathf.Sign(velocity.y);
+		float rayDirection = Mathf.Sign(velocity.y);
 		float rayLength = Mathf.Abs(velocity.y) + skinWidth;
 		for(int x = 0; x < vertRayCount; ++x)
 		{
 			// Rays start from the top edge when moving up and from the bottom edge when moving
 			// down.
-			RaycastHit2D hit = Physics2D.Raycast((rayLen == 1 ? rayCorners.topLeft : rayCorners.botLeft) + Vector2.right * (x * vertRaySpacing + velocity.x), Vector2.up * rayLen, rayLength, collisionMask);
+			RaycastHit2D hit = Physics2D.Raycast((rayDirection == 1 ? rayCorners.topLeft : rayCorners.botLeft) + Vector2.right * (x * vertRaySpacing + velocity.x), Vector2.up * rayDirection, rayLength, collisionMask);
 			if(hit)
 			{
 				rayLength = hit.distance;
-				velocity.y = (rayLength - skinWidth) * rayLen;
+				velocity.y = (rayLength - skinWidth) * rayDirection;
 			}
 		}
 		
