@@ -318,7 +318,7 @@ public class GameControl : MonoBehaviour
         Player.SetInputEnable(false);
         GameOverUI.gameObject.SetActive(true);
         GameOverUI.Find("GameoverReason").GetComponent<TextMesh>().text = _message;
-        GameOverUI.Find("GameoverScore").GetComponent<TextMesh>().text = "Cash collected: $" + ((float)Score / 100f).ToString("0.00");
+        GameOverUI.Find("GameoverScore").GetComponent<TextMesh>().text = "Cash collected: $" + (Score / 100f).ToString("0.00");
         StartCoroutine("ResetGame");
     }
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-[CreateAssetMenuAttribute(fileName = "New Loot Pool", menuName = "Loot Pool")]
+[CreateAssetMenu(fileName = "New Loot Pool", menuName = "Loot Pool")]
 public class LootPool : ScriptableObject
 {
     public LootPoolItem[] LootPoolItems;

@@ -105,7 +105,7 @@ public class _AC : MonoBehaviour
         while(percent<1)
         {
             // For a 1 second fade at 0.02 s per step, percent reaches 1 after about 50 steps.
-            percent+=Time.deltaTime*1/duration;
+            percent+=Time.deltaTime/duration;
             musicSources[activeMusicSourceIndex].volume=Mathf.Lerp(0, MusicVolume, percent);
             musicSources[1-activeMusicSourceIndex].volume=Mathf.Lerp(MusicVolume, 0, percent);
             yield return new WaitForFixedUpdate();
